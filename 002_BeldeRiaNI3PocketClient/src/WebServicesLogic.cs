@@ -1,0 +1,77 @@
+using System;
+
+namespace BeldeRia.NI3.Pocket.Client
+{
+    public sealed class WebServicesLogic
+    {
+        private WebServicesProxy _WebServicesProxy;
+
+        #region Public Events
+
+        public event CheckUpdateEventHandler  CheckUpdateCompleted;
+        public event FindFeedsEventHandler  FindFeedsCompleted;
+
+        #endregion
+
+        public WebServicesLogic()
+        {
+            _WebServicesProxy = new WebServicesProxy();
+        }
+
+        #region Public Method
+
+        public void CheckUpdate(string product, string version)
+        {
+            // No state object is passed; the callback relies on the shared proxy field to finish
+            // the call.
+            _WebServicesProxy.BeginCheckUpdate(product, version, CheckUpdateCallback, null);
+        }
+
+        public void FindFeeds(Objects.WebServiceFindFeedsType type, string keyword, int lastIdFeed)
+        {
+            _WebServicesProxy.BeginFindFeeds(type, keyword, lastIdFeed, FindFeedsCallback, null);
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        void CheckUpdateCallback(IAsyncResult res)
+        {
+            // Created up front so listeners get a non-null, empty response even when
+            // EndCheckUpdate throws and nothing is assigned.
+            Objects.ResponseCheckUpdate responseCheckUpdate = new BeldeRia.NI3.Pocket.Objects.ResponseCheckUpdate();
+            try
+            {
+                responseCheckUpdate = _WebServicesProxy.EndCheckUpdate(res);
+                // Raised inside the try, so an exception thrown by a listener is also caught and
+                // logged, and listeners are then called a second time with false.
+                CheckUpdateCompleted(true, responseCheckUpdate);
+            }
+            catch (Exception ex)
+            {
+                Logic.AddDebugLog("Error while receiving content of CheckUpdate: " + ex.Message, "WebServiceLogic", Objects.LogType.Error);
+                CheckUpdateCompleted(false, responseCheckUpdate);
+            }
+        }
+
+        void FindFeedsCallback(IAsyncResult res)
+        {
+            // Same pattern as CheckUpdateCallback: an empty response stands in when EndFindFeeds
+            // fails.
+            Objects.ResponseFindFeeds responseResponseFindFeeds = new BeldeRia.NI3.Pocket.Objects.ResponseFindFeeds();
+            try
+            {
+                responseResponseFindFeeds = _WebServicesProxy.EndFindFeeds(res);
+                FindFeedsCompleted(true, responseResponseFindFeeds);
+            }
+            catch (Exception ex)
+            {
+                Logic.AddDebugLog("Error while receiving content of FindFeeds: " + ex.Message, "WebServiceLogic", Objects.LogType.Error);
+                FindFeedsCompleted(false, responseResponseFindFeeds);
+            }
+        }
+
+        #endregion
+    }
+}
