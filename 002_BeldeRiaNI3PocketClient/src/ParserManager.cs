@@ -132,10 +132,10 @@ namespace BeldeRia.NI3.Pocket.Client
                 feed = _CurrentFeedList[0]; //on first item
                 _CurrentFeedList.Remove(0); //remove the items
 
-                feed.Status = FeedStatus.Loading;
+                feed.Status = FeedStatus.Parsing;
 
                 if (FeedStarted != null) FeedStarted(true, feed);
-                Logic.AddDebugLog("Parsing feed url " + feed.Url, "ParserManager", LogType.Low);
+                Logic.AddDebugLog("Parsing feed url " + feed.Url, "ParserManager", LogType.Info);
                 parser = new Parser();
                 // The request goes through the caching relay. CompleteParseFeed strips the relay
                 // prefix again to look the feed up.
@@ -196,19 +196,19 @@ namespace BeldeRia.NI3.Pocket.Client
                         // already added stay stored.
                         if (news.Title == ERROR_RSSCACHE_ACCESSING)
                         {
-                            feed.LastErrorCode = ParserErrorCode.UnreachableResource;
+                            feed.LastErrorCode = ParserErrorCode.ErrorGettingContent;
                             isValid = false;
                             break;
                         }
                         else if (news.Title == ERROR_RSSCACHE_FORMAT)
                         {
-                            feed.LastErrorCode = ParserErrorCode.UnsupportedFormat;
+                            feed.LastErrorCode = ParserErrorCode.UnsupportedXmlFormat;
                             isValid = false;
                             break;
                         }
                         else if (news.Title == ERROR_RSSCACHE_SERVICE)
                         {
-                            feed.LastErrorCode = ParserErrorCode.UnreachableResource;
+                            feed.LastErrorCode = ParserErrorCode.ErrorGettingContent;
                             isValid = false;
                             break;
                         }
@@ -246,14 +246,14 @@ namespace BeldeRia.NI3.Pocket.Client
                     feed.Language = feedParsed.Language;
                     feed.Description = feedParsed.Description;
                     feed.Email = feedParsed.Email;
-                    feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.Active;
+                    feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.Parsed;
                     feed.LastErrorCode = BeldeRia.NI3.Pocket.Objects.ParserErrorCode.NoError;
                     //All fine - reset errors count!
                     feed.TotalErrors = 0;
                 }
                 else
                 {
-                    feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.Error;
+                    feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.ErrorServer;
                     feed.TotalErrors += 1;
                 }
 
@@ -262,11 +262,11 @@ namespace BeldeRia.NI3.Pocket.Client
                 {
                     FeedParsed(isValid, feed, addedNewsList);
                 }
-                Logic.AddDebugLog("Parsing done url " + response.Parser.Url, "ParserManager", LogType.Low);
+                Logic.AddDebugLog("Parsing done url " + response.Parser.Url, "ParserManager", LogType.Info);
             }
             catch
             {
-                Logic.AddDebugLog("Error after getting feed parsing result.", "ParserManager", LogType.Critical);
+                Logic.AddDebugLog("Error after getting feed parsing result.", "ParserManager", LogType.Error);
             }
             finally
             {
@@ -289,11 +289,11 @@ namespace BeldeRia.NI3.Pocket.Client
             this.tmrParse.Interval = 500;
             this.tmrParse.Tick += new EventHandler(tmrParse_Tick);
 
-            Logic.AddDebugLog("Tick", "ParserManager", LogType.Low);
+            Logic.AddDebugLog("Tick", "ParserManager", LogType.Info);
         }
 
         /// <summary>
-        /// Feeds that are already Loading are skipped, so a feed is never queued while its request
+        /// Feeds that are already Parsing are skipped, so a feed is never queued while its request
         /// is in flight.
         /// </summary>
         public void AddFeedList(FeedCollection feedList)
@@ -301,7 +301,7 @@ namespace BeldeRia.NI3.Pocket.Client
             for (int i = 0; i < feedList.Count; i++)
             {
                 //Do not add feed if it's currently parsing...
-                if (feedList[i].Status != BeldeRia.NI3.Pocket.Objects.FeedStatus.Loading)
+                if (feedList[i].Status != BeldeRia.NI3.Pocket.Objects.FeedStatus.Parsing)
                 {
                     _CurrentFeedList.Add(feedList[i]);
                     _TotalFeedsInQueue += 1;
@@ -390,7 +390,7 @@ namespace BeldeRia.NI3.Pocket.Client
 
                 if (Url == "")
                 {
-                    _LastErrorCode = Objects.ParserErrorCode.EmptyUrl;
+                    _LastErrorCode = Objects.ParserErrorCode.InvalidUrl;
                     _LastErrorMessage = "URL is empty";
                     return;
                 }
@@ -409,7 +409,7 @@ namespace BeldeRia.NI3.Pocket.Client
             }
             catch (Exception e)
             {
-                _LastErrorCode = Objects.ParserErrorCode.UnreachableResource;
+                _LastErrorCode = Objects.ParserErrorCode.ErrorGettingContent;
                 _LastErrorMessage = e.Message;
             }
             finally
@@ -430,7 +430,7 @@ namespace BeldeRia.NI3.Pocket.Client
 
                 if (Url == "")
                 {
-                    _LastErrorCode = Objects.ParserErrorCode.EmptyUrl;
+                    _LastErrorCode = Objects.ParserErrorCode.InvalidUrl;
                     _LastErrorMessage = "URL is empty";
                     return;
                 }
@@ -449,7 +449,7 @@ namespace BeldeRia.NI3.Pocket.Client
             }
             catch (Exception e)
             {
-                _LastErrorCode = Objects.ParserErrorCode.UnreachableResource;
+                _LastErrorCode = Objects.ParserErrorCode.ErrorGettingContent;
                 _LastErrorMessage = e.Message;
             }
         }
@@ -475,7 +475,7 @@ namespace BeldeRia.NI3.Pocket.Client
             }
             catch (Exception e)
             {
-                _LastErrorCode = Objects.ParserErrorCode.UnreachableResource;
+                _LastErrorCode = Objects.ParserErrorCode.ErrorGettingContent;
                 _LastErrorMessage = e.Message;
                 GetContentCompleted(false, response);
             }
@@ -517,17 +517,17 @@ namespace BeldeRia.NI3.Pocket.Client
                 _Feed = new BeldeRia.NI3.Pocket.Objects.Feed();
                 if (this.LoadFeedInfo() == false)
                 {
-                    _LastErrorCode = Objects.ParserErrorCode.UnsupportedFormat;
+                    _LastErrorCode = Objects.ParserErrorCode.UnsupportedXmlFormat;
                     _LastErrorMessage = "Unsupported XML format";
                 }
                 else
                 {
-                    _Feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.Active;
+                    _Feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.Parsed;
                 }
             }
             catch (Exception e)
             {
-                _LastErrorCode = Objects.ParserErrorCode.GeneralParsingError;
+                _LastErrorCode = Objects.ParserErrorCode.ErrorLoadingXml;
                 _LastErrorMessage = e.Message;
             }
             finally

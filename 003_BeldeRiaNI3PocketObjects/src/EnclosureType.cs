@@ -9,6 +9,8 @@ namespace BeldeRia.NI3.Pocket.Objects
 		Audio,
 		Video,
 		Image,
-		Other
+		Other,
+		Document,
+		Executable
 	}
 }

@@ -7,6 +7,9 @@ namespace BeldeRia.NI3.Pocket.Objects
 	{
 		LatestNews = 1,
 		FavoriteNews = 2,
-		Downloads = 3
+		Downloads = 3,
+		NI3Pocket = 4,
+		PersonalList = 5,
+		Backup = 6
 	}
 }

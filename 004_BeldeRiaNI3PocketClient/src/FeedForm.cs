@@ -22,7 +22,7 @@ namespace BeldeRia.NI3.Pocket.Client {
             InitializeComponent();
 
             if (idFeed > 0) {
-                _Feed = Logic.GetFeed(idFeed, NewsListView.Favourites);
+                _Feed = Logic.GetFeed(idFeed, NewsListView.FavoriteNews);
                 SelectedCategoryId = _Feed.IdCategory;
             }
             UpdateUIText();
@@ -89,13 +89,13 @@ namespace BeldeRia.NI3.Pocket.Client {
             btnSave.Enabled = true;
 
             switch (response.Parser.LastErrorCode) {
-                case ParserErrorCode.FailedGettingContent:
+                case ParserErrorCode.ErrorGettingContent:
                     MessageBox.Show(UILogic.Text.Show("feedErrorGettingContent"), UILogic.Text.Show("genError"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     break;
-                case ParserErrorCode.IncorrectDataSource:
+                case ParserErrorCode.ErrorLoadingXml:
                     MessageBox.Show(UILogic.Text.Show("feedErrorIncorrectXml"), UILogic.Text.Show("genError"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     break;
-                case ParserErrorCode.FormatUnsupported:
+                case ParserErrorCode.UnsupportedXmlFormat:
                     MessageBox.Show(UILogic.Text.Show("feedErrorUnsupportedFormat"), UILogic.Text.Show("genError"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     break;
                 // Any other error code is treated as success. SaveFeed later copies ID, Url and
@@ -139,12 +139,12 @@ namespace BeldeRia.NI3.Pocket.Client {
             // We always store fed to Pocket category
             Category category;
             const string CategoryName = "Pocket";
-            category = Logic.GetCategory(CategoryName, NewsListView.Favourites);
+            category = Logic.GetCategory(CategoryName, NewsListView.FavoriteNews);
             if (category == null) {
                 category = new Category();
                 category.Name = CategoryName;
                 // The returned category is used because its ID is written to the feed.
-                category = Logic.AddCategory(category, NewsListView.Favourites);
+                category = Logic.AddCategory(category, NewsListView.FavoriteNews);
             }
 
             feed.ID = _Feed.ID;
@@ -153,9 +153,9 @@ namespace BeldeRia.NI3.Pocket.Client {
             feed.SiteUrl = _Feed.SiteUrl;
             feed.IdCategory = category.ID;
             if (_Feed.ID == 0) {
-                _Feed = Logic.AddFeed(feed, NewsListView.Favourites);
+                _Feed = Logic.AddFeed(feed, NewsListView.FavoriteNews);
             } else {
-                _Feed = Logic.UpdateFeed(feed, NewsListView.Favourites);
+                _Feed = Logic.UpdateFeed(feed, NewsListView.FavoriteNews);
             }
             Logic.AddDebugLog("Added feed " + _Feed.Url, "Feed", LogType.Info);
         }
@@ -182,7 +182,7 @@ namespace BeldeRia.NI3.Pocket.Client {
             // rejected as a copy of itself.
             if (_Feed == null || _Feed.Url != newUrl) {
                 // Verify if the feed is already registered in NI3 Pocket
-                if (Logic.GetFeed(newUrl, NewsListView.Favourites) != null) {
+                if (Logic.GetFeed(newUrl, NewsListView.FavoriteNews) != null) {
                     MessageBox.Show(UILogic.Text.Show("feedErrorAlreadyExist"), UILogic.Text.Show("genError"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     return;
                 }

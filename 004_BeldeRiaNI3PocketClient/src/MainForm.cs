@@ -477,7 +477,7 @@ namespace BeldeRia.NI3.Pocket.Client
 			}
 			
 			//Check error code
-			if((!callSuccess) || (response.ErrorCode != WebServiceErrorCode.None))
+			if((!callSuccess) || (response.ErrorCode != WebServiceErrorCode.NoError))
 			{
 				Logic.AddDebugLog("Error while trying to check for new version updates", "Main", LogType.Error);
 				return;

@@ -6,7 +6,7 @@ namespace BeldeRia.NI3.Pocket.Client {
         /// <summary>
         /// The main entry point for the application.
         /// </summary>
-        [MTAThread]
+        [STAThread]
         static void Main() {
             // Runs the message loop until MainForm closes, then the application exits.
             Application.Run(new MainForm());
