@@ -1,0 +1,18 @@
+<?xml version="1.0" encoding="utf-8"?>
+<LogicStore>
+  <Categories>
+    <Category>
+      <ID>1</ID>
+      <Name>Pocket</Name>
+    </Category>
+  </Categories>
+  <Feeds>
+    <Feed>
+      <ID>1</ID>
+      <IdCategory>1</IdCategory>
+      <Title>News Interceptor 3 Pocket - News</Title>
+      <Url>http://www.product-site.example/news_en.xml</Url>
+      <SiteUrl>http://www.product-site.example</SiteUrl>
+    </Feed>
+  </Feeds>
+</LogicStore>

@@ -1,0 +1,8 @@
+namespace BeldeRia.NI3.Pocket.Client
+{
+	public enum NewsFilterType
+	{
+		NoFilter,
+		ShowUnread
+	}
+}
