@@ -59,7 +59,7 @@ namespace BeldeRia.NI3.Pocket.Client {
 
         private void PrepareNewFeed() {
             // Try to grab url from clipboard
-            if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text)) {
+            if (Clipboard.GetDataObject() != null && Clipboard.GetDataObject().GetDataPresent(DataFormats.Text)) {
                 string url = Clipboard.GetDataObject().GetData(DataFormats.Text).ToString();
                 if (url.Length > 7 && url.Substring(0, 7) == "http://") txtUrl.Text = url;
             }
@@ -244,7 +244,7 @@ namespace BeldeRia.NI3.Pocket.Client {
             // Check if the copy menu should be activate
             mnuEditCopy.Enabled = (txtUrl.SelectedText != "");
             // Check if the paste menu should be activate
-            if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text)) pasteEnabled = true;
+            if (Clipboard.GetDataObject() != null && Clipboard.GetDataObject().GetDataPresent(DataFormats.Text)) pasteEnabled = true;
             mnuEditPaste.Enabled = pasteEnabled;
         }
 

@@ -897,7 +897,7 @@ namespace BeldeRia.NI3.Pocket.Client
 
 		private void lnkCopyright_Click(object sender, System.EventArgs e)
 		{
-			Helper.BrowserDefaultOpenUrl("http://www.product-site.example");
+			Logic.OpenUrlInBrowser("http://www.product-site.example");
 		}
 
 		#region Update page events
