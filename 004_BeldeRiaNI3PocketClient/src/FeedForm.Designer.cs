@@ -83,7 +83,7 @@ namespace BeldeRia.NI3.Pocket.Client {
             this.btnStep1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.btnStep1.Location = new System.Drawing.Point(124, 30);
             this.btnStep1.Name = "btnStep1";
-            this.btnStep1.Size = new System.Drawing.Size(107, 20);
+            this.btnStep1.Size = new System.Drawing.Size(107, 22);
             this.btnStep1.TabIndex = 2;
             this.btnStep1.Text = "Verify";
             this.btnStep1.Click += new System.EventHandler(this.btnStep1_Click);

@@ -1355,7 +1355,7 @@ namespace BeldeRia.NI3.Pocket.Client
             this.btnReadNews.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnReadNews.Location = new System.Drawing.Point(123, 201);
             this.btnReadNews.Name = "btnReadNews";
-            this.btnReadNews.Size = new System.Drawing.Size(114, 20);
+            this.btnReadNews.Size = new System.Drawing.Size(114, 22);
             this.btnReadNews.TabIndex = 4;
             this.btnReadNews.Text = "Read";
             this.btnReadNews.Click += new System.EventHandler(this.btnReadNews_Click);

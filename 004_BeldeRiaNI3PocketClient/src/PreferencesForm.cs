@@ -313,7 +313,7 @@ namespace BeldeRia.NI3.Pocket.Client
 			this.btnFindFeeds.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.btnFindFeeds.Location = new System.Drawing.Point(123, 220);
 			this.btnFindFeeds.Name = "btnFindFeeds";
-			this.btnFindFeeds.Size = new System.Drawing.Size(110, 20);
+			this.btnFindFeeds.Size = new System.Drawing.Size(110, 22);
 			this.btnFindFeeds.TabIndex = 2;
 			this.btnFindFeeds.Text = "Find...";
 			this.btnFindFeeds.Click += new System.EventHandler(this.btnFindFeeds_Click);
@@ -323,7 +323,7 @@ namespace BeldeRia.NI3.Pocket.Client
 			this.btnAddFeed.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
 			this.btnAddFeed.Location = new System.Drawing.Point(7, 220);
 			this.btnAddFeed.Name = "btnAddFeed";
-			this.btnAddFeed.Size = new System.Drawing.Size(110, 20);
+			this.btnAddFeed.Size = new System.Drawing.Size(110, 22);
 			this.btnAddFeed.TabIndex = 1;
 			this.btnAddFeed.Text = "Add...";
 			this.btnAddFeed.Click += new System.EventHandler(this.btnAddFeed_Click);
@@ -508,7 +508,7 @@ namespace BeldeRia.NI3.Pocket.Client
 			// 
 			this.btnCheckUpdate.Location = new System.Drawing.Point(73, 173);
 			this.btnCheckUpdate.Name = "btnCheckUpdate";
-			this.btnCheckUpdate.Size = new System.Drawing.Size(159, 20);
+			this.btnCheckUpdate.Size = new System.Drawing.Size(159, 22);
 			this.btnCheckUpdate.TabIndex = 3;
 			this.btnCheckUpdate.Text = "Check for update";
 			this.btnCheckUpdate.Click += new System.EventHandler(this.btnCheckUpdate_Click);
