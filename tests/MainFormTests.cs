@@ -114,6 +114,19 @@ namespace BeldeRia.NI3.Pocket.Tests
                 Assert.Contains("<b>Body</b>", File.ReadAllText(Client.Helper.GetProductApplicationDataPath() + "desc.html"));
                 Assert.False(unread.IsNew);
                 Assert.Equal(System.Drawing.Color.Black, list.Items[1].ForeColor);
+
+                // The Read button hands the link to the browser registered for HTTP.
+                string browser = Path.GetTempPath() + "ni3p-test-browser.exe";
+                File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > " + browser + ".txt\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();
+                File.Delete(browser + ".txt");
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"HTTP\shell\open\command"))
+                {
+                    key.SetValue(null, "\"" + browser + "\" \"%1\"");
+                }
+                Call(form, "btnReadNews_Click", null, EventArgs.Empty);
+                for (DateTime limit = DateTime.Now.AddSeconds(10); !File.Exists(browser + ".txt") && DateTime.Now < limit; ) System.Threading.Thread.Sleep(100);
+                Assert.Equal("http://127.0.0.1/1", File.ReadAllText(browser + ".txt").Trim());
             }
         }
 

@@ -232,7 +232,6 @@ namespace BeldeRia.NI3.Pocket.Client
                 {
                     // If feed is null, this throws. The catch then logs it, and the finally still
                     // frees the slot.
-                    TotalFeedsError += 1;
                     feed.LastErrorCode = response.Parser.LastErrorCode;
                     isValid = false;
                 }
@@ -255,6 +254,7 @@ namespace BeldeRia.NI3.Pocket.Client
                 {
                     feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.ErrorServer;
                     feed.TotalErrors += 1;
+                    TotalFeedsError += 1;
                 }
 
                 _TotalFeedsParsed += 1;
