@@ -46,6 +46,7 @@ namespace BeldeRia.NI3.Pocket.Tests
             Feed feed = new Feed();
             feed.Url = "http://127.0.0.1/feed.xml";
             feed = Logic.AddFeed(feed, NewsListView.PersonalList);
+            feed.Status = FeedStatus.Parsing;
             News news = AddNews(feed.ID, "T", "http://127.0.0.1/1");
             news.IsNew = false;
             news.EnclosureUrl = "http://127.0.0.1/a.mp3";
@@ -72,6 +73,8 @@ namespace BeldeRia.NI3.Pocket.Tests
             Assert.Equal("3.0b3", Logic.Settings.APP_VERSION);
             Assert.Equal(AppLanguage.French, UILogic.Settings.Language);
             Assert.Equal("http://127.0.0.1/feed.xml", Logic.GetFeed(feed.ID, NewsListView.NI3Pocket).Url);
+            // A feed closed while parsing is queued again at the next refresh.
+            Assert.NotEqual(FeedStatus.Parsing, Logic.GetFeed(feed.ID, NewsListView.NI3Pocket).Status);
             Assert.False(Logic.GetNews(news.ID, NewsListView.NI3Pocket).IsNew);
             Assert.Equal("a.mp3", Logic.GetDownloadList()[0].FileName);
         }

@@ -87,6 +87,10 @@ namespace BeldeRia.NI3.Pocket.Objects
 			set	{ this._FeedVersion = value; }
 		}
 
+		/// <summary>
+		/// Not kept on disk: a feed saved while Parsing would never be queued again.
+		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public FeedStatus Status
 		{
 			get	{ return this._Status; }
