@@ -323,7 +323,7 @@ namespace BeldeRia.NI3.Pocket.Client
             return true;
         }
 
-        private static object ReadXml(string fileName, Type type)
+        internal static object ReadXml(string fileName, Type type)
         {
             try
             {
@@ -338,7 +338,7 @@ namespace BeldeRia.NI3.Pocket.Client
             }
         }
 
-        private static void WriteXml(string fileName, object value)
+        internal static void WriteXml(string fileName, object value)
         {
             try
             {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Xml.Serialization;
 
 using BeldeRia.NI3.Pocket.Objects;
 
@@ -25,33 +24,14 @@ namespace BeldeRia.NI3.Pocket.Client
 
 		public static void LoadSettingsFromDisk()
 		{
-			try
-			{
-				using(FileStream stream = new FileStream(Helper.GetProductApplicationDataPath() + FILE_SETTINGS, FileMode.Open, FileAccess.Read))
-				{
-					Settings = (UISettings)new XmlSerializer(typeof(UISettings)).Deserialize(stream);
-				}
-			}
-			catch
-			{
-				Settings = new UISettings();
-			}
+			Settings = (UISettings)Logic.ReadXml(Helper.GetProductApplicationDataPath() + FILE_SETTINGS, typeof(UISettings));
+			if(Settings == null) Settings = new UISettings();
 		}
 
 		public static void SaveSettingsToDisk()
 		{
-			try
-			{
-				Helper.CreateDirectory(Helper.GetProductApplicationDataPath());
-				using(FileStream stream = new FileStream(Helper.GetProductApplicationDataPath() + FILE_SETTINGS, FileMode.Create))
-				{
-					new XmlSerializer(typeof(UISettings)).Serialize(stream, Settings);
-				}
-			}
-			catch(Exception e)
-			{
-				Logic.AddDebugLog("Error while saving UI settings: " + e.Message, "UILogic", LogType.Error);
-			}
+			Helper.CreateDirectory(Helper.GetProductApplicationDataPath());
+			Logic.WriteXml(Helper.GetProductApplicationDataPath() + FILE_SETTINGS, Settings);
 		}
 	}
 
