@@ -2,7 +2,8 @@
 # Starts the program as a user does, with what it needs from stubs/: the stub server (the feed-cache
 # relay, the product site with its web service, and the program's HTTP proxy, on 127.0.0.1:$NI3P_PORT,
 # 8741 by default) and the stand-in browser. Run from anywhere: bash stubs/start.sh (under Xvfb here:
-# xvfb-run -a bash stubs/start.sh). The program's data folder is "$HOME/News Interceptor 3 Pocket".
+# xvfb-run -a bash stubs/start.sh). The program's data folder is the folder under $HOME named after
+# AppSettings.PRODUCT_NAME.
 set -u
 here=$(cd "$(dirname "$0")" && pwd)
 port=${NI3P_PORT:-8741}

@@ -10,7 +10,7 @@
     <Feed>
       <ID>1</ID>
       <IdCategory>1</IdCategory>
-      <Title>News Interceptor 3 Pocket - Nouvelles</Title>
+      <Title>Nouvelles du produit</Title>
       <Url>http://www.product-site.example/news_fr.xml</Url>
       <SiteUrl>http://www.product-site.example</SiteUrl>
     </Feed>
