@@ -93,7 +93,10 @@ namespace BeldeRia.NI3.Pocket.Tests
             Verify(form, Local("missing.xml"));
             Verify(form, Local("page.txt"));
             Assert.False(Field<Panel>(form, "grpStep2").Enabled);
-            Assert.Equal(new string[] { UILogic.Text.Show("feedErrorGettingContent"), UILogic.Text.Show("feedErrorIncorrectXml") }, _Shown.ToArray());
+            Assert.False(Field<MenuItem>(form, "btnSave").Enabled);
+            // Blanks only: no address at all.
+            Verify(form, "        ");
+            Assert.Equal(new string[] { UILogic.Text.Show("feedErrorGettingContent"), UILogic.Text.Show("feedErrorIncorrectXml"), UILogic.Text.Show("feedErrorGettingContent") }, _Shown.ToArray());
 
             Verify(form, Local("rss.xml"));
             Assert.Equal("Local feed", Field<TextBox>(form, "txtName").Text);
@@ -105,7 +108,13 @@ namespace BeldeRia.NI3.Pocket.Tests
             form = new FeedForm();
             form.Show();
             Verify(form, Local("rss.xml"));
-            Assert.Equal(UILogic.Text.Show("feedErrorAlreadyExist"), _Shown[2]);
+            Assert.Equal(UILogic.Text.Show("feedErrorAlreadyExist"), _Shown[3]);
+            // An https address is looked up as it is.
+            feed = new Feed();
+            feed.Url = "https://127.0.0.1/secure.xml";
+            Logic.AddFeed(feed, NewsListView.NI3Pocket);
+            Verify(form, feed.Url);
+            Assert.Equal(UILogic.Text.Show("feedErrorAlreadyExist"), _Shown[4]);
             Call(form, "btnCancel_Click");
         }
 

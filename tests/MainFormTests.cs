@@ -111,7 +111,11 @@ namespace BeldeRia.NI3.Pocket.Tests
                 ((TabControl)Field(form, "tabControl")).SelectedIndex = 1;
                 Assert.Equal("Unread", ((Label)Field(form, "lblNewsTitle")).Text);
                 Assert.Equal("Local", ((LinkLabel)Field(form, "lblNewsSource")).Text);
-                Assert.Contains("<b>Body</b>", File.ReadAllText(Client.Helper.GetProductApplicationDataPath() + "desc.html"));
+                string page = File.ReadAllText(Client.Helper.GetProductApplicationDataPath() + "desc.html");
+                Assert.Contains("<b>Body</b>", page);
+                // The feed's HTML is shown as an Internet page that runs no script.
+                Assert.StartsWith("<!-- saved from url=(0014)about:internet -->", page);
+                Assert.Contains("script-src 'none'", page);
                 Assert.False(unread.IsNew);
                 Assert.Equal(System.Drawing.Color.Black, list.Items[1].ForeColor);
 

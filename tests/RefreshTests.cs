@@ -13,14 +13,14 @@ namespace BeldeRia.NI3.Pocket.Tests
     /// </summary>
     public class RefreshTests : IDisposable
     {
-        private const string RSS = "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>R</title><link>http://r.example/</link>"
+        private const string RSS = "<?xml version=\"1.0\" encoding=\"utf-8\"?><rss version=\"2.0\"><channel><title>Ré</title><link>http://r.example/</link>"
             + "<description>Rss feed</description><language>en</language>"
             + "<item><title>R1</title><link>http://r.example/1</link><pubDate>Mon, 06 Jan 2025 09:00:00 GMT</pubDate>"
             + "<enclosure url=\"http://r.example/1.mp3\" length=\"1234\" type=\"audio/mpeg\"/></item>"
             + "<item><title>R2</title><link>http://r.example/2</link><pubDate>Tue, 07 Jan 2025 09:00:00 GMT</pubDate></item></channel></rss>";
         private const string ATOM = "<?xml version=\"1.0\"?><feed version=\"0.3\" xmlns=\"http://purl.org/atom/ns#\"><title>A</title>"
             + "<link rel=\"alternate\" type=\"text/html\" href=\"http://a.example/\"/>"
-            + "<entry><title>A1</title><link rel=\"alternate\" type=\"text/html\" href=\"http://a.example/1\"/>"
+            + "<entry><title>A1</title><link rel=\"self\" href=\"http://a.example/1.xml\"/><link rel=\"alternate\" type=\"text/html\" href=\"http://a.example/1\"/>"
             + "<issued>2025-01-06T09:00:00Z</issued></entry></feed>";
         private const string RDF = "<?xml version=\"1.0\"?><rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\""
             + " xmlns=\"http://purl.org/rss/1.0/\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\">"
@@ -39,6 +39,7 @@ namespace BeldeRia.NI3.Pocket.Tests
             File.WriteAllText(Path.Combine(_Site, "page.html"), "<html><body>not a feed</body></html>");
             _Server = new StubServer(_Site);
 
+            LogicTests.Reset();
             Logic.Settings.UseProxy = true;
             Logic.Settings.ProxyAddress = "127.0.0.1";
             Logic.Settings.ProxyPort = _Server.Port.ToString();
@@ -63,7 +64,7 @@ namespace BeldeRia.NI3.Pocket.Tests
             Logic.Settings.UseProxy = false;
             DateTime date = new DateTime(2025, 1, 6, 9, 0, 0, DateTimeKind.Utc);
             string[][] expected = {
-                new string[] { "rss.xml", "R", "http://r.example/", "R1", "http://r.example/1" },
+                new string[] { "rss.xml", "Ré", "http://r.example/", "R1", "http://r.example/1" },
                 new string[] { "atom.xml", "A", "http://a.example/", "A1", "http://a.example/1" },
                 new string[] { "rdf.xml", "D", "http://d.example/", "D1", "http://d.example/1" } };
             foreach (string[] e in expected)
@@ -155,20 +156,23 @@ namespace BeldeRia.NI3.Pocket.Tests
             Feed notFeed = Add(Local("page.html"));
             // The relay asked for one of its own paths without an id: a service error.
             Feed noId = Add("http://my.feedcache.example/" + Local("rss.xml").Substring(7));
+            // No request is even made for an empty address.
+            Feed noUrl = Add("");
 
-            ParserManager manager = Refresh(unreachable, notFeed, noId);
+            ParserManager manager = Refresh(unreachable, notFeed, noId, noUrl);
 
             Assert.Equal(ParserErrorCode.ErrorGettingContent, unreachable.LastErrorCode);
             Assert.Equal(ParserErrorCode.UnsupportedXmlFormat, notFeed.LastErrorCode);
             Assert.Equal(ParserErrorCode.ErrorGettingContent, noId.LastErrorCode);
-            foreach (Feed feed in new Feed[] { unreachable, notFeed, noId })
+            Assert.Equal(ParserErrorCode.InvalidUrl, noUrl.LastErrorCode);
+            foreach (Feed feed in new Feed[] { unreachable, notFeed, noId, noUrl })
             {
                 Assert.Equal(FeedStatus.ErrorServer, feed.Status);
                 Assert.Equal(1, feed.TotalErrors);
             }
             Assert.Equal(0, manager.TotalNewsFound);
             // The main window shows its refresh-errors button from this count.
-            Assert.Equal(3, manager.TotalFeedsError);
+            Assert.Equal(4, manager.TotalFeedsError);
         }
     }
 }

@@ -83,6 +83,15 @@ namespace BeldeRia.NI3.Pocket.Tests
 
             Assert.True(CheckUpdate("NOSUCHPRODUCT", "1.0", out response));
             Assert.Equal(WebServiceErrorCode.UnknownProduct, response.ErrorCode);
+
+            // A listener that throws hears of the answer once, as a success.
+            List<bool> heard = new List<bool>();
+            WebServicesLogic ws = new WebServicesLogic();
+            ws.CheckUpdateCompleted += delegate(bool ok, ResponseCheckUpdate r) { heard.Add(ok); throw new InvalidOperationException(); };
+            ws.CheckUpdate("NI3P", "3.0");
+            for (DateTime limit = DateTime.Now.AddSeconds(20); heard.Count == 0 && DateTime.Now < limit; ) Thread.Sleep(100);
+            Thread.Sleep(500);
+            Assert.Equal(new bool[] { true }, heard.ToArray());
         }
 
         [Fact]
@@ -109,6 +118,14 @@ namespace BeldeRia.NI3.Pocket.Tests
             Assert.Equal(new[] { 6, 2 }, FindFeeds(WebServiceFindFeedsType.SearchByKeyword, "WEEKLY", 0));
             Assert.Equal(new[] { 11, 12 }, FindFeeds(WebServiceFindFeedsType.LatestAddedSinceId, "", 10));
             Assert.Equal(new[] { 3, 8, 1 }, FindFeeds(WebServiceFindFeedsType.MostPopular, "", 0).GetRange(0, 3));
+
+            List<bool> heard = new List<bool>();
+            WebServicesLogic ws = new WebServicesLogic();
+            ws.FindFeedsCompleted += delegate(bool ok, ResponseFindFeeds r) { heard.Add(ok); throw new InvalidOperationException(); };
+            ws.FindFeeds(WebServiceFindFeedsType.MostPopular, "", 0);
+            for (DateTime limit = DateTime.Now.AddSeconds(20); heard.Count == 0 && DateTime.Now < limit; ) Thread.Sleep(100);
+            Thread.Sleep(500);
+            Assert.Equal(new bool[] { true }, heard.ToArray());
         }
     }
 }

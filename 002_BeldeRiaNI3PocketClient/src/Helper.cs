@@ -131,7 +131,7 @@ namespace BeldeRia.NI3.Pocket.Client
             if (url.Length > 7)
             {
                 proto = url.Substring(0, 7);
-                if (proto.ToLower() != "http://")
+                if (proto.ToLower() != "http://" && !url.ToLower().StartsWith("https://"))
                 {
                     url = "http://" + url;
                 }

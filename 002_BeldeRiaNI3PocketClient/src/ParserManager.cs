@@ -48,8 +48,8 @@ namespace BeldeRia.NI3.Pocket.Client
         }
 
         /// <summary>
-        /// The lock covers only the read or the write on its own. "+= 1" and "-= 1" are a get
-        /// followed by a set, so two callbacks finishing together can still lose an update.
+        /// The lock covers only the read or the write on its own, so a slot is claimed and handed
+        /// back with Interlocked on the field itself, never with "+= 1" or "-= 1".
         /// </summary>
         private int _CurrentNumberThreads
         {
@@ -126,7 +126,7 @@ namespace BeldeRia.NI3.Pocket.Client
             {
                 // The slot is claimed before the request starts. CompleteParseFeed hands it back
                 // in its finally block.
-                _CurrentNumberThreads += 1;
+                Interlocked.Increment(ref _CurrentNumberThreadsVal);
 
                 // First in, first out: the head of the queue is taken and then removed.
                 feed = _CurrentFeedList[0]; //on first item
@@ -223,7 +223,7 @@ namespace BeldeRia.NI3.Pocket.Client
                             // addition, not once per feed.
                             Logic.VerifyNewsListLength(NewsListView.Backup, Logic.Settings.NewsListMaxItems);
 
-                            TotalNewsFound += 1;
+                            Interlocked.Increment(ref TotalNewsFound);
                             isValid = true;
                         }
                     }
@@ -254,10 +254,10 @@ namespace BeldeRia.NI3.Pocket.Client
                 {
                     feed.Status = BeldeRia.NI3.Pocket.Objects.FeedStatus.ErrorServer;
                     feed.TotalErrors += 1;
-                    TotalFeedsError += 1;
+                    Interlocked.Increment(ref TotalFeedsError);
                 }
 
-                _TotalFeedsParsed += 1;
+                Interlocked.Increment(ref _TotalFeedsParsed);
                 if (FeedParsed != null)
                 {
                     FeedParsed(isValid, feed, addedNewsList);
@@ -272,7 +272,7 @@ namespace BeldeRia.NI3.Pocket.Client
             {
                 // This always runs, so a failed callback never holds on to a request slot.
                 // Otherwise the manager would never finish.
-                _CurrentNumberThreads -= 1;
+                Interlocked.Decrement(ref _CurrentNumberThreadsVal);
             }
         }
 
@@ -419,11 +419,15 @@ namespace BeldeRia.NI3.Pocket.Client
         }
 
         /// <summary>
-        /// Errors raised before the request is sent, including an empty URL, are stored but never
-        /// passed to GetContentCompleted. ParserManager then never gets a callback for that feed.
+        /// Errors raised before the request is sent, including an empty URL, are stored and passed
+        /// to GetContentCompleted at once, so ParserManager gets a callback for every feed. A
+        /// request without an answer is aborted after _DefaultTimeout.
         /// </summary>
         public void BeginGetContent()
         {
+            ResponseParserGetContent response = new ResponseParserGetContent();
+            response.Parser = this;
+            bool started = false;
             try
             {
                 Reset();
@@ -446,11 +450,17 @@ namespace BeldeRia.NI3.Pocket.Client
 
                 IAsyncResult res = _WebRequest.BeginGetResponse(
             new AsyncCallback(GetContentCallback), null);
+                started = true;
+                ThreadPool.RegisterWaitForSingleObject(res.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), _WebRequest, _DefaultTimeout, true);
             }
             catch (Exception e)
             {
                 _LastErrorCode = Objects.ParserErrorCode.ErrorGettingContent;
                 _LastErrorMessage = e.Message;
+            }
+            finally
+            {
+                if (!started) GetContentCompleted(false, response);
             }
         }
 
@@ -498,18 +508,18 @@ namespace BeldeRia.NI3.Pocket.Client
 
         private void LoadContent(Stream stream)
         {
-            StreamReader sr = null;
             XmlTextReader xr = null;
 
             try
             {
                 _XmlDocument = new XmlDocument();
-                // No resolver is set, so external DTDs and entities are not fetched while loading.
+                // Neither the document nor the reader that loads it has a resolver, so external
+                // DTDs and entities are not fetched while loading.
                 _XmlDocument.XmlResolver = null;
-                // The body is always decoded as Windows-1252, whatever encoding the response or
-                // XML declaration states.
-                sr = new StreamReader(stream, System.Text.Encoding.GetEncoding(1252));
-                xr = new XmlTextReader(sr);
+                // The reader decodes the body in the encoding its byte order mark or XML
+                // declaration states, UTF-8 when neither does.
+                xr = new XmlTextReader(stream);
+                xr.XmlResolver = null;
                 _XmlDocument.Load(xr);
 
                 // Created after a successful Load, so Feed stays null when the XML itself fails to
@@ -534,7 +544,6 @@ namespace BeldeRia.NI3.Pocket.Client
             {
                 if (stream != null) stream.Close();
                 if (xr != null) xr.Close();
-                if (sr != null) sr.Close();
             }
         }
 
@@ -682,6 +691,7 @@ namespace BeldeRia.NI3.Pocket.Client
                 }
 
                 node = doc.GetElementsByTagName(values[2]).Item(0);
+                if (node == null) node = doc.DocumentElement.Attributes.GetNamedItem(values[2]);
                 if (node != null)
                 {
                     _Feed.Language = node.InnerText;
@@ -764,7 +774,8 @@ namespace BeldeRia.NI3.Pocket.Client
                     if (_Feed.FeedFormat == "atom")
                     {
                         int count = 1;
-                        while (node != null && (node.Attributes.GetNamedItem("type").Value != "text/html"))
+                        // Links without a type attribute are skipped like those of another type.
+                        while (node != null && (node.Attributes.GetNamedItem("type") == null || node.Attributes.GetNamedItem("type").Value != "text/html"))
                         {
                             node = doc.GetElementsByTagName(values[1]).Item(count++);
                         }
@@ -835,9 +846,9 @@ namespace BeldeRia.NI3.Pocket.Client
                         if (_Feed.FeedFormat == "rss")
                         {
                             news.EnclosureUrl = node.Attributes.GetNamedItem("url").Value;
-                            // A missing or non-numeric length throws, and the whole item is
-                            // dropped.
-                            news.EnclosureLength = int.Parse(node.Attributes.GetNamedItem("length").Value);
+                            // A missing, empty or non-numeric length leaves EnclosureLength as it was.
+                            int length;
+                            if (node.Attributes.GetNamedItem("length") != null && int.TryParse(node.Attributes.GetNamedItem("length").Value, out length)) news.EnclosureLength = length;
                             news.EnclosureType = node.Attributes.GetNamedItem("type").Value;
                         }
                     }

@@ -41,17 +41,19 @@ namespace BeldeRia.NI3.Pocket.Client
             // Created up front so listeners get a non-null, empty response even when
             // EndCheckUpdate throws and nothing is assigned.
             Objects.ResponseCheckUpdate responseCheckUpdate = new BeldeRia.NI3.Pocket.Objects.ResponseCheckUpdate();
+            bool callSuccess = false;
             try
             {
                 responseCheckUpdate = _WebServicesProxy.EndCheckUpdate(res);
+                callSuccess = true;
                 // Raised inside the try, so an exception thrown by a listener is also caught and
-                // logged, and listeners are then called a second time with false.
-                CheckUpdateCompleted(true, responseCheckUpdate);
+                // logged; listeners hear of the call with false only when the call itself failed.
+                if (CheckUpdateCompleted != null) CheckUpdateCompleted(true, responseCheckUpdate);
             }
             catch (Exception ex)
             {
                 Logic.AddDebugLog("Error while receiving content of CheckUpdate: " + ex.Message, "WebServiceLogic", Objects.LogType.Error);
-                CheckUpdateCompleted(false, responseCheckUpdate);
+                if (!callSuccess && CheckUpdateCompleted != null) CheckUpdateCompleted(false, responseCheckUpdate);
             }
         }
 
@@ -60,15 +62,17 @@ namespace BeldeRia.NI3.Pocket.Client
             // Same pattern as CheckUpdateCallback: an empty response stands in when EndFindFeeds
             // fails.
             Objects.ResponseFindFeeds responseResponseFindFeeds = new BeldeRia.NI3.Pocket.Objects.ResponseFindFeeds();
+            bool callSuccess = false;
             try
             {
                 responseResponseFindFeeds = _WebServicesProxy.EndFindFeeds(res);
-                FindFeedsCompleted(true, responseResponseFindFeeds);
+                callSuccess = true;
+                if (FindFeedsCompleted != null) FindFeedsCompleted(true, responseResponseFindFeeds);
             }
             catch (Exception ex)
             {
                 Logic.AddDebugLog("Error while receiving content of FindFeeds: " + ex.Message, "WebServiceLogic", Objects.LogType.Error);
-                FindFeedsCompleted(false, responseResponseFindFeeds);
+                if (!callSuccess && FindFeedsCompleted != null) FindFeedsCompleted(false, responseResponseFindFeeds);
             }
         }
 

@@ -77,6 +77,8 @@ namespace BeldeRia.NI3.Pocket.Client {
         /// waits until it finishes.
         /// </summary>
         private void CompleteParseFeed(bool callSuccess, ResponseParserGetContent response) {
+            // The window was closed before the answer came: there is nothing left to show it in.
+            if (!this.IsHandleCreated) return;
             // Need for thread safe in .NET framework
             if (this.InvokeRequired) {
                 // Add delegate and recall method
@@ -86,9 +88,9 @@ namespace BeldeRia.NI3.Pocket.Client {
             }
 
             btnStep1.Enabled = true;
-            btnSave.Enabled = true;
 
             switch (response.Parser.LastErrorCode) {
+                case ParserErrorCode.InvalidUrl:
                 case ParserErrorCode.ErrorGettingContent:
                     MessageBox.Show(UILogic.Text.Show("feedErrorGettingContent"), UILogic.Text.Show("genError"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     break;
@@ -98,10 +100,11 @@ namespace BeldeRia.NI3.Pocket.Client {
                 case ParserErrorCode.UnsupportedXmlFormat:
                     MessageBox.Show(UILogic.Text.Show("feedErrorUnsupportedFormat"), UILogic.Text.Show("genError"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     break;
-                // Any other error code is treated as success. SaveFeed later copies ID, Url and
-                // SiteUrl from the feed stored here.
+                // Only NoError is left, and with it a parsed feed: Save is enabled. SaveFeed later
+                // copies ID, Url and SiteUrl from the feed stored here.
                 default:
                     grpStep2.Enabled = true;
+                    btnSave.Enabled = true;
                     // When the title differs from the current text, txtName_TextChanged
                     // re-evaluates Save from it.
                     txtName.Text = response.Parser.Feed.Title;
@@ -214,9 +217,8 @@ namespace BeldeRia.NI3.Pocket.Client {
 
         private void FeedForm_Closing(object sender, CancelEventArgs e) {
             // Every close saves unless Cancel was used. An enabled Save means a verified URL and a
-            // non-blank name.
-            if (!_CloseWindowWithoutSaving && btnSave.Enabled) {
-                SaveSettings();
+            // non-blank name. The window answers OK only when the save went through.
+            if (!_CloseWindowWithoutSaving && btnSave.Enabled && SaveSettings()) {
                 this.DialogResult = DialogResult.OK;
             } else this.DialogResult = DialogResult.Cancel;
             Logic.AddDebugLog("Form closed", "Feed", LogType.Info);

@@ -737,8 +737,9 @@ namespace BeldeRia.NI3.Pocket.Client
 
 			try
 			{
-				//Complete HTML page to display
-				html = "<html><body>" + html + "</body></html>";
+				//Complete HTML page to display: marked as coming from the Internet zone, with scripts
+				//and plug-ins barred, so the feed's own HTML never runs with local-page rights
+				html = "<!-- saved from url=(0014)about:internet -->\r\n<html><head><meta http-equiv=\"Content-Security-Policy\" content=\"script-src 'none'; object-src 'none'\"></head><body>" + html + "</body></html>";
 
 				//Get full path of html filename on disk
 				strFileName = Helper.GetProductApplicationDataPath() + "desc.html";
