@@ -7,7 +7,7 @@
 set -u
 here=$(cd "$(dirname "$0")" && pwd)
 port=${NI3P_PORT:-8741}
-dotnet build "$here/../004_BeldeRiaNI3PocketClient" -nologo -v q || exit 1
+dotnet build "$here/../BeldeRia.NI3.Pocket.Client" -nologo -v q || exit 1
 
 python3 "$here/server.py" "$port" &
 server=$!
@@ -21,5 +21,5 @@ cat > /etc/mono/registry/ClassesRoot/http/shell/open/command/values.xml <<'XML'
 <values><value name="" type="string">"/tmp/ni3p/browser.exe" "%1"</value></values>
 XML
 
-cd "$here/../004_BeldeRiaNI3PocketClient/bin/Debug/net48"
+cd "$here/../BeldeRia.NI3.Pocket.Client/bin/Debug/net48"
 MONO_IOMAP=all http_proxy=http://127.0.0.1:$port mono BeldeRia.NI3.Pocket.Client.exe

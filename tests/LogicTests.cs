@@ -149,12 +149,9 @@ namespace BeldeRia.NI3.Pocket.Tests
         public void EveryTextTheFormsShowIsInBothLanguages()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "004_BeldeRiaNI3PocketClient"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
+            while (!Directory.Exists(Path.Combine(root, "BeldeRia.NI3.Pocket.Client"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
             string sources = "";
-            foreach (string part in new string[] { "002_BeldeRiaNI3PocketClient", "004_BeldeRiaNI3PocketClient" })
-            {
-                foreach (string file in Directory.GetFiles(Path.Combine(root, part, "src"), "*.cs")) sources += File.ReadAllText(file);
-            }
+            foreach (string file in Directory.GetFiles(Path.Combine(root, "BeldeRia.NI3.Pocket.Client"), "*.cs")) sources += File.ReadAllText(file);
 
             foreach (AppLanguage language in new AppLanguage[] { AppLanguage.English, AppLanguage.French })
             {
