@@ -280,7 +280,7 @@ namespace BeldeRia.NI3.Pocket.Client
                 _WebRequest.UserAgent = Logic.GetAppUserAgent();
                 if (Logic.Settings.UseProxy)
                 {
-                    _WebRequest.Proxy = (IWebProxy)Helper.GetProxyObject();
+                    _WebRequest.Proxy = Helper.GetProxyObject();
                 }
                 long offset = 0;
                 if (_AllowResume && File.Exists(fileName))

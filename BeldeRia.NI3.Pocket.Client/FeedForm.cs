@@ -237,7 +237,7 @@ namespace BeldeRia.NI3.Pocket.Client {
         }
 
         private void mnuEditCopy_Click(object sender, EventArgs e) {
-            Clipboard.SetDataObject(txtUrl.SelectedText.ToString());
+            Clipboard.SetDataObject(txtUrl.SelectedText);
         }
 
         private void mnuEdit_Popup(object sender, EventArgs e) {

@@ -26,13 +26,13 @@ namespace BeldeRia.NI3.Pocket.Client
         {
             // Despite the name, this is the user's Personal (My Documents) folder, with a trailing
             // backslash.
-            string strPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal).ToString() + "\\";
+            string strPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\";
             return strPath;
         }
         public static string GetApplicationStartupPath()
         {
             string strPath = "";
-            strPath = Assembly.GetExecutingAssembly().GetName().CodeBase.ToString();
+            strPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
             // Cuts the path after the last backslash. If there is none, LastIndexOf gives -1 and
             // the result is "".
             strPath = strPath.Substring(0, strPath.LastIndexOf("\\")+1);

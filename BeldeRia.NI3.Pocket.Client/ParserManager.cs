@@ -399,7 +399,7 @@ namespace BeldeRia.NI3.Pocket.Client
                 request.UserAgent = Logic.GetAppUserAgent();
                 if (Logic.Settings.UseProxy)
                 {
-                    request.Proxy = (IWebProxy)Helper.GetProxyObject();
+                    request.Proxy = Helper.GetProxyObject();
                 }
 
                 response = request.GetResponse();
@@ -443,7 +443,7 @@ namespace BeldeRia.NI3.Pocket.Client
 
                 if (Logic.Settings.UseProxy)
                 {
-                    _WebRequest.Proxy = (IWebProxy)Helper.GetProxyObject();
+                    _WebRequest.Proxy = Helper.GetProxyObject();
                 }
 
                 _WebRequest.UserAgent = Logic.GetAppUserAgent();

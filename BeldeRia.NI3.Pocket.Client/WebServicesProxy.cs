@@ -1,5 +1,4 @@
 using System;
-using System.Net;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;
@@ -19,7 +18,7 @@ namespace BeldeRia.NI3.Pocket.Client
             this.UserAgent = Logic.GetAppUserAgent();
             if (Logic.Settings.UseProxy)
             {
-                this.Proxy = (IWebProxy)Helper.GetProxyObject();
+                this.Proxy = Helper.GetProxyObject();
             }
         }
 
