@@ -82,8 +82,7 @@ namespace BeldeRia.NI3.Pocket.Client {
             // Need for thread safe in .NET framework
             if (this.InvokeRequired) {
                 // Add delegate and recall method
-                CompleteParseFeedDelegate x = new CompleteParseFeedDelegate(CompleteParseFeed);
-                this.Invoke(x, new object[] { callSuccess, response });
+                this.Invoke(new CompleteParseFeedDelegate(CompleteParseFeed), new object[] { callSuccess, response });
                 return;
             }
 

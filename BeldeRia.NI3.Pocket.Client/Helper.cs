@@ -31,8 +31,7 @@ namespace BeldeRia.NI3.Pocket.Client
         }
         public static string GetApplicationStartupPath()
         {
-            string strPath = "";
-            strPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string strPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
             // Cuts the path after the last backslash. If there is none, LastIndexOf gives -1 and
             // the result is "".
             strPath = strPath.Substring(0, strPath.LastIndexOf("\\")+1);
@@ -54,12 +53,10 @@ namespace BeldeRia.NI3.Pocket.Client
         {
             bool encryptUp = true;
             string result = "";
-            char[] tempChar;
             int tempInt;
             for (int i = 0; i < toEncrypt.Length; i++)
             {
-                tempChar = toEncrypt.Substring(i, 1).ToCharArray();
-                tempInt = (int)tempChar[0];
+                tempInt = toEncrypt[i];
                 if ((i % 2) == 1)
                 {
                     tempInt += 75;
@@ -86,21 +83,18 @@ namespace BeldeRia.NI3.Pocket.Client
         {
             bool encryptUp = false;
             string result = "";
-            char[] tempChar;
             int tempInt;
             int strLen = toDecrypt.Length;
 
-            int i = 0;
             // Starts from the middle character, which is the last one prepended, then moves
             // outward: i, i+1, i-1, i+2 and so on.
-            i = (strLen / 2) + (strLen % 2) - 1;
+            int i = (strLen / 2) + (strLen % 2) - 1;
             int i2 = i;
 
             int k = 0;
             for (int j = 0; j < strLen; j++)
             {
-                tempChar = toDecrypt.Substring(i2, 1).ToCharArray();
-                tempInt = (int)tempChar[0];
+                tempInt = toDecrypt[i2];
                 if ((j % 2) == 1)
                 {
                     tempInt -= 75;
@@ -215,9 +209,7 @@ namespace BeldeRia.NI3.Pocket.Client
 
         public static WebProxy GetProxyObject()
         {
-            WebProxy result = null;
-
-            result = new WebProxy();
+            WebProxy result = new WebProxy();
             result.Address = new Uri("http://" + Logic.Settings.ProxyAddress + ":" + Logic.Settings.ProxyPort);
             result.Credentials = new NetworkCredential(Logic.Settings.ProxyUser, Logic.Settings.ProxyPassword);
 

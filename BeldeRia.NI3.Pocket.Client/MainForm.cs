@@ -930,10 +930,8 @@ namespace BeldeRia.NI3.Pocket.Client
 				News objectNews = Logic.GetNews(_SelectedIdNews, NewsListView.NI3Pocket);
 				if(objectNews != null)
 				{
-					Download objDownload = null;
-
 					//Add download to object and download manager
-					objDownload = this.AddNewsAttachmentToDownload(objectNews, NewsListView.NI3Pocket);
+					Download objDownload = this.AddNewsAttachmentToDownload(objectNews, NewsListView.NI3Pocket);
 					if(objDownload != null)
 					{
 						//Update downloads UI

@@ -33,7 +33,6 @@ namespace BeldeRia.NI3.Pocket.Helper
 
         public override void Initialize(object initializer)
         {
-            GZipSoapExtensionAttribute attribute = initializer as GZipSoapExtensionAttribute;
             Xceed.Compression.Licenser.LicenseKey = "YOUR-XCEED-LICENSE-KEY";
         }
 
