@@ -136,26 +136,26 @@ namespace BeldeRia.NI3.Pocket.Client
         public static string UrlWithMyRssCache(string url)
         {
             //Replace "http://" with "http://{cache host}/id{guid}/"
-            string str = "http://" + Logic.Settings.MY_RSSCACHE_URL + "/id" + Logic.Settings.Guid + "/";
-            url = url.Replace("http://", str);
+            string cachePrefix = "http://" + Logic.Settings.MY_RSSCACHE_URL + "/id" + Logic.Settings.Guid + "/";
+            url = url.Replace("http://", cachePrefix);
             return url;
         }
         public static string UrlWithoutMyRssCache(string url)
         {
             url = Helper.VerifyHttpUrl(url);
-            string u = url.ToLower();
+            string lowerUrl = url.ToLower();
             
-            string prefix = "http://" + Logic.Settings.MY_RSSCACHE_URL + "/id";
-            string prefix2 = "http://" + Logic.Settings.MY_RSSCACHE_URL + "/";
-            if (u.IndexOf(prefix) == 0)
+            string cacheIdPrefix = "http://" + Logic.Settings.MY_RSSCACHE_URL + "/id";
+            string cachePrefix = "http://" + Logic.Settings.MY_RSSCACHE_URL + "/";
+            if (lowerUrl.IndexOf(cacheIdPrefix) == 0)
             {
                 // The 33 skipped characters are a 32-character Guid plus the "/" after it,
                 // matching GenerateUniqueGuid's form with the dashes removed.
-                url = "http://" + url.Substring(prefix.Length + 33);
+                url = "http://" + url.Substring(cacheIdPrefix.Length + 33);
             }
-            else if (u.IndexOf(prefix2) == 0)
+            else if (lowerUrl.IndexOf(cachePrefix) == 0)
             {
-                url = "http://" + url.Substring(prefix2.Length);
+                url = "http://" + url.Substring(cachePrefix.Length);
             }
 
             return url;
@@ -185,10 +185,10 @@ namespace BeldeRia.NI3.Pocket.Client
             string result = "";
             for (int i = 0; i < search.Length; i++)
             {
-                char orgLowerCase = search[i];
-                char lowerCase = char.ToLower(orgLowerCase);
-                char upperCase = char.ToUpper(orgLowerCase);
-                if (upperCase == lowerCase) result += orgLowerCase;
+                char original = search[i];
+                char lowerCase = char.ToLower(original);
+                char upperCase = char.ToUpper(original);
+                if (upperCase == lowerCase) result += original;
                 else result += "[" + lowerCase + upperCase + "]";
             }
             return result;

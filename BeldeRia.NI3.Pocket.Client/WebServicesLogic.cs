@@ -61,18 +61,18 @@ namespace BeldeRia.NI3.Pocket.Client
         {
             // Same pattern as CheckUpdateCallback: an empty response stands in when EndFindFeeds
             // fails.
-            Objects.ResponseFindFeeds responseResponseFindFeeds = new BeldeRia.NI3.Pocket.Objects.ResponseFindFeeds();
+            Objects.ResponseFindFeeds responseFindFeeds = new BeldeRia.NI3.Pocket.Objects.ResponseFindFeeds();
             bool callSuccess = false;
             try
             {
-                responseResponseFindFeeds = _WebServicesProxy.EndFindFeeds(res);
+                responseFindFeeds = _WebServicesProxy.EndFindFeeds(res);
                 callSuccess = true;
-                if (FindFeedsCompleted != null) FindFeedsCompleted(true, responseResponseFindFeeds);
+                if (FindFeedsCompleted != null) FindFeedsCompleted(true, responseFindFeeds);
             }
             catch (Exception ex)
             {
                 Logic.AddDebugLog("Error while receiving content of FindFeeds: " + ex.Message, "WebServiceLogic", Objects.LogType.Error);
-                if (!callSuccess && FindFeedsCompleted != null) FindFeedsCompleted(false, responseResponseFindFeeds);
+                if (!callSuccess && FindFeedsCompleted != null) FindFeedsCompleted(false, responseFindFeeds);
             }
         }
 
