@@ -769,8 +769,8 @@ namespace BeldeRia.NI3.Pocket.Client
 			// leaves every setting unchanged.
 			if(!System.IO.Directory.Exists(Helper.VerifyDirPathNoTrailing(this.txtDownloadsDir.Text)))
 			{
-				// Index 2 is the Downloads tab, so the error is shown beside the field at fault.
-				this.tabControl.SelectedIndex = 2;
+				// The Downloads tab comes first, so the error is shown beside the field at fault.
+				this.tabControl.SelectedIndex = (int)PreferencesWindowTab.Downloads;
 				System.Windows.Forms.MessageBox.Show(UILogic.Text.Show("prefErrorDownloadsDir"), UILogic.Text.Show("genError"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation, System.Windows.Forms.MessageBoxDefaultButton.Button1);
 				this.txtDownloadsDir.Focus();
 				this.txtDownloadsDir.SelectAll();
