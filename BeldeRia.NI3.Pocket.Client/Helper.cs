@@ -46,8 +46,8 @@ namespace BeldeRia.NI3.Pocket.Client
 
         /// <summary>
         /// Each character is shifted by +21 at even indexes and +75 at odd ones. The results are
-        /// prepended and appended in turn, so "abc" becomes "x" "v" "¬", in the order v, then ¬
-        /// after… giving "xv¬".
+        /// put before and after the text built so far in turn, so the first character ends up in
+        /// the middle.
         /// </summary>
         public static string EncryptString(string toEncrypt)
         {

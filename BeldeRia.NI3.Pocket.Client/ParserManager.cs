@@ -278,7 +278,7 @@ namespace BeldeRia.NI3.Pocket.Client
 
         /// <summary>
         /// Every call adds one more Tick handler. A second start without clearing them makes each
-        /// tick run tryParse twice.
+        /// tick run tmrParse_Tick twice.
         /// </summary>
         public void StartParsingFeeds()
         {

@@ -11,7 +11,7 @@ using Xunit;
 namespace BeldeRia.NI3.Pocket.Tests
 {
     /// <summary>
-    /// Job 7, downloads: DownloaderManager fetching from an HttpListener on 127.0.0.1 that sends
+    /// Downloads: DownloaderManager fetching from an HttpListener on 127.0.0.1 that sends
     /// /file.bin slowly (honouring a Range request) and answers 404 for anything else.
     /// </summary>
     public class DownloadTests : IDisposable

@@ -10,8 +10,7 @@ using Xunit;
 namespace BeldeRia.NI3.Pocket.Tests
 {
     /// <summary>
-    /// Jobs 8, 9 and 12: the feed window and the preferences window, message boxes answered by a
-    /// timer.
+    /// The feed window and the preferences window, message boxes answered by a timer.
     /// </summary>
     public class FormsTests : IDisposable
     {

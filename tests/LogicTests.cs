@@ -8,7 +8,8 @@ using Xunit;
 namespace BeldeRia.NI3.Pocket.Tests
 {
     /// <summary>
-    /// Jobs 1, 13 and 14, and the store's rules: Logic and UILogic on a data folder of their own.
+    /// First run, data kept across a restart, the debug log and the store's rules: Logic and UILogic
+    /// on a data folder of their own.
     /// </summary>
     public class LogicTests
     {

@@ -9,7 +9,8 @@ using Xunit;
 namespace BeldeRia.NI3.Pocket.Tests
 {
     /// <summary>
-    /// Jobs 1 and 3 to 6 through the main window, started as the program starts it.
+    /// First run, reading, filtering, marking and deleting news through the main window, started as
+    /// the program starts it.
     /// </summary>
     public class MainFormTests
     {

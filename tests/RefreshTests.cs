@@ -9,7 +9,7 @@ using Xunit;
 namespace BeldeRia.NI3.Pocket.Tests
 {
     /// <summary>
-    /// Job 2, refresh all feeds: Parser on the three formats, and ParserManager through the stand-in relay.
+    /// Refreshing all feeds: Parser on the three formats, and ParserManager through the stand-in relay.
     /// </summary>
     public class RefreshTests : IDisposable
     {

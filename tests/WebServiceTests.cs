@@ -10,10 +10,11 @@ using Xunit;
 namespace BeldeRia.NI3.Pocket.Tests
 {
     /// <summary>
-    /// Jobs 10 and 11: WebServicesLogic through WebServicesProxy and GZipSoapExtension to the web
-    /// service stand-in (stubs/webservice.py, data in stubs/data/), reached through the stub server
-    /// as proxy. The stand-in refuses a request that is not gzip-compressed, so every successful
-    /// call here also shows that the extension compressed what left the program.
+    /// Finding feeds and checking for an update: WebServicesLogic through WebServicesProxy and
+    /// GZipSoapExtension to the web service stand-in (stubs/webservice.py, data in stubs/data/),
+    /// reached through the stub server as proxy. The stand-in refuses a request that is not
+    /// gzip-compressed, so every successful call here also shows that the extension compressed
+    /// what left the program.
     /// </summary>
     public class WebServiceTests : IClassFixture<StubServer>
     {
